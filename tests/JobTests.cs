@@ -32,8 +32,8 @@ public class JobTests : Arena
     public void ClockCountsDownAndEndsTheRoundAfterGameTime()
     {
         Run("1 R");
-        for (int second = 1; second < 120; second++)
-            Run("1");
+        var shown = Enumerable.Range(1, 119).Select(second => { Run("1"); return Game.TimeText.text; }).ToList();
+        Assert.Contains("1 : 00", shown);
         Assert.True(Game.GameOn);
         Run("3");
         Assert.Equal("0 : 00", Game.TimeText.text);

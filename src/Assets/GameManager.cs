@@ -31,7 +31,7 @@ public class GameManager : MonoBehaviour
             if (timer >= 1)
             {
                 seconds -= 1;
-                if (seconds <= 0)
+                if (seconds < 0 || (minute == 0 && seconds == 0))
                 {
                     minute -= 1;
                     if (minute <= -1)
