@@ -81,8 +81,8 @@ public class PlayerManager : MonoBehaviour
                     Debug.Log("Counter " + PlayerPrefixe);
                     if (obj.tag == "Projectile" && CampNumber != obj.GetComponent<ProjectileManager>().CampNumber)
                     {
-                        Rigidbody2D number = obj.GetComponent<Rigidbody2D>();
-                        number.AddForce(number.velocity.magnitude * 1.25f * Vector3.Normalize(EnemiPosition.position - obj.transform.position));
+                        Rigidbody2D body = obj.GetComponent<Rigidbody2D>();
+                        body.AddForce(body.velocity.magnitude * 1.25f * Vector3.Normalize(EnemiPosition.position - obj.transform.position));
                         obj.GetComponent<ProjectileManager>().CampNumber = CampNumber;
                         obj.GetComponent<ProjectileManager>().LossValue = obj.GetComponent<ProjectileManager>().LossValue * 1.25f;
                     }                                                                               
